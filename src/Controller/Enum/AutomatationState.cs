@@ -1,0 +1,10 @@
+namespace calsaRa.Controller
+{
+    public enum AutomatationState
+    {
+        START,
+        PAUSE,
+        STOP,
+        PERFORMING_TICK
+    }
+}

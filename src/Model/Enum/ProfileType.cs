@@ -1,0 +1,8 @@
+namespace calsaRa.Controller
+{
+    public enum ProfileType
+    {
+        IMPORT,
+        EXPORT
+    }
+}

@@ -1,0 +1,12 @@
+namespace calsaRa.Model.alneTro.Api.Fileimport
+{
+    public enum DefaultResponseResultMessageType
+    {
+        UNDEFINED,
+        ERROR,
+        NOTICE,
+        TRANSITIONAL,
+        SUCCESS,
+    }
+
+}

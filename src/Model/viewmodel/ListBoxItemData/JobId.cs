@@ -1,0 +1,8 @@
+namespace calsaRa.ViewModel.ListBoxItemData
+{
+    public class JobId : Default
+    {
+        public JobId()
+        {}
+    }
+}

@@ -1,0 +1,8 @@
+namespace calsaRa.ViewModel.ListBoxItemData
+{
+    public class Label : Default
+    {
+        public Label()
+        {}
+    }
+}

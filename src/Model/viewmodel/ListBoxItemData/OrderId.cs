@@ -1,0 +1,7 @@
+namespace calsaRa.ViewModel.ListBoxItemData
+{
+    public class OrderId : Default
+    {
+        public OrderId() { }
+    }
+}

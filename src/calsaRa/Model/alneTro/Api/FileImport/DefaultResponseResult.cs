@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace calsaRa.Model.alneTro.Api.Fileimport
+{
+    public class DefaultResponseResult<MessageType>
+    {
+        public List<MessageType> messages { get; set; }
+    }
+}
