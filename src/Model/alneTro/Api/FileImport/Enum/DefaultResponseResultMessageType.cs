@@ -7,6 +7,7 @@ namespace calsaRa.Model.alneTro.Api.Fileimport
         NOTICE,
         TRANSITIONAL,
         SUCCESS,
+        NONE,
     }
 
 }
