@@ -225,6 +225,11 @@ namespace AlneTroApi
 
             var job = new Job { JobId = _NextJobId++, Filename = (string) file.Element("filename"), Profile = profile, Rows = rows };
             _Jobs[job.JobId.ToString()] = job;
+            if (rows.Count > 0)
+            {
+                job.Order = new Order { OrderId = _NextOrderId++, Rows = rows };
+                _Orders[job.Order.OrderId.ToString()] = job.Order;
+            }
             SendJson(context, 200, Success(new Dictionary<string, object>
             {
                 { "job_id", job.JobId },
@@ -251,7 +256,7 @@ namespace AlneTroApi
             }
 
             string report;
-            if (job.Rows.Count == 0)
+            if (job.Order == null)
             {
                 result["processing_status"] = "error";
                 result["success"] = false;
@@ -260,11 +265,6 @@ namespace AlneTroApi
             }
             else
             {
-                if (job.Order == null)
-                {
-                    job.Order = new Order { OrderId = _NextOrderId++, Rows = job.Rows };
-                    _Orders[job.Order.OrderId.ToString()] = job.Order;
-                }
                 result["processing_status"] = "success";
                 result["success"] = true;
                 result["order_id"] = job.Order.OrderId;
