@@ -56,12 +56,10 @@ namespace calsaRa.Tests
         /// <summary>
         ///     An order file of two rows in the input folder, written in UTF-8.
         /// </summary>
-        protected string WriteOrderFile(string name = "orders.csv")
+        protected void WriteOrderFile()
         {
-            var filename = Path.Combine(Settings.Default.InputFolder, name);
-            File.WriteAllText(filename, "reference;recipient;city\r\nR-1;Jörg Müller;Graz\r\nR-2;Jörg Müller;Graz\r\n",
-                new UTF8Encoding(false));
-            return filename;
+            File.WriteAllText(Path.Combine(Settings.Default.InputFolder, "orders.csv"),
+                "reference;recipient;city\r\nR-1;Jörg Müller;Graz\r\nR-2;Jörg Müller;Graz\r\n", new UTF8Encoding(false));
         }
 
         /// <summary>
