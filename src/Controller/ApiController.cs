@@ -29,7 +29,11 @@ namespace calsaRa.Controller
         /// </summary>
         public Encoding GetProfileEncoding(ProfileType type)
         {
-            var response = GetProfile(type);
+            return GetProfileEncoding(GetProfile(type));
+        }
+
+        public static Encoding GetProfileEncoding(ProfileResponse response)
+        {
             if (response == null || response.result == null || response.result.profile == null ||
                 response.result.profile.settings == null) return null;
 

@@ -133,7 +133,16 @@ namespace calsaRa.Controller
             var files = MainWindowController.instance.GetInputFiles();
             if (files.Count == 0) return;
 
-            var encoding = ApiController.instance.GetProfileEncoding(ProfileType.IMPORT);
+            var profile = ApiController.instance.GetProfile(ProfileType.IMPORT);
+            if (profile == null || profile.StatusEnum != DefaultResponseStatus.SUCCESS)
+            {
+                Post(Resources.UserMessage_DefaultApiError_Profile_Error_Title,
+                    string.Format(Resources.UserMessage_DefaultApiError_Profile_Error_Text, Settings.Default.ImportProfile, ApiController.GetErrorText(profile)),
+                    DefaultResponseResultMessageType.ERROR);
+                return;
+            }
+
+            var encoding = ApiController.GetProfileEncoding(profile);
             if (encoding == null)
             {
                 Post(Resources.UserMessage_DefaultApiError_Profile_EncodingTitle,
