@@ -37,6 +37,7 @@ namespace calsaRa.Tests
             Assert.Equal(StatusResultProcessingStatus.NEW, api.GetStatus(job_id).result.processing_status_enum);
             var status = api.GetStatus(job_id).result;
             Assert.Equal(StatusResultProcessingStatus.SUCCESS, status.processing_status_enum);
+            Assert.Equal(StatusResultProcessingStatus.UNDEFINED, new StatusResponseResult().processing_status_enum);
             Assert.Contains("2 rows", status.messages[0].text);
             Assert.Contains("R-2;Anna Öz", status.resultfile.content);
             var order_id = status.order_id.ToString();

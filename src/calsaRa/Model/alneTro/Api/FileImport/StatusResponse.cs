@@ -18,7 +18,7 @@ namespace calsaRa.Model.alneTro.Api.Fileimport
         {
             get
             {
-                switch (this.processing_status.ToLower())
+                switch (this.processing_status?.ToLower())
                 {
                     case "success":
                         return StatusResultProcessingStatus.SUCCESS;
