@@ -99,7 +99,7 @@ namespace calsaRa.Tests
             Settings.Default.DefaultPrinter = "LabelPDF";
             Settings.Default.DefaultPageFormat = "A6";
 
-            Assert.True(MainWindowController.instance.PrintLabel(label));
+            Assert.True(MainWindowController.instance.PrintLabel(label), Settings.Default.Log_AllEntries.Cast<string>().LastOrDefault());
 
             var watch = Stopwatch.StartNew();
             string pdf = null;
