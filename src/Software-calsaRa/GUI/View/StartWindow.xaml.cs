@@ -705,7 +705,7 @@ namespace calsaRa.View
                         }
                         // check color hex code + message not null + message length != 0
                         if (msg.visible != null && ((bool)msg.visible || Settings.Default.IsShowAllUserMessages)
-                            && IsHexString(GetResourceColor(msg.type_enum).ToString()) && msg.text != null && msg.text != null && msg.text.Length > 0)
+                            && IsHexString(GetResourceColor(msg.type_enum).ToString()) && msg.text != null && msg.text.Length > 0)
                         {
                             AddUserMessageToListBox(GetResourceColor(msg.type_enum), msg.type_enum, msg.text, msg.title);
                         }
@@ -718,7 +718,6 @@ namespace calsaRa.View
                             LogController.Log("UserMessage could not be displayed.");
                         }
 
-                        msg.ToString();
                         LogController.Log("Order Status UserMessage was: " + msg.ToString());
                     }
                 }
@@ -747,8 +746,8 @@ namespace calsaRa.View
         }
         private void AddUserMessageToListBox(ListBoxItemData.UserMessage message)
         {
-            if (message != null && IsHexString(message.Color) && message.Value != null && message.Value != null &&
-                message.Value.Length > 0 && message.Title != null && message.Title != null && message.Title.Length > 0)
+            if (message != null && IsHexString(message.Color) && message.Value != null &&
+                message.Value.Length > 0 && message.Title != null && message.Title.Length > 0)
             {
                 ListBox_UserMessages.Dispatcher.Invoke(new AddToUserMessagesListBox(AddEntryToUserMessages), message);
             }
