@@ -551,9 +551,9 @@ namespace calsaRa.View
 
         private void ListBox_DataTemplate_UserMessages_MessageDeleteButton_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            var button = (UserControl)(((StackPanel)((Grid)((Button)e.OriginalSource).Parent).Parent).Children[0]);
+            var usercontrol = (UserControl)(((StackPanel)((Grid)((Button)e.OriginalSource).Parent).Parent).Children[0]);
             int hash;
-            Int32.TryParse(button.ToolTip.ToString(), out hash);
+            Int32.TryParse(usercontrol.ToolTip.ToString(), out hash);
             DeleteUserMessageFromListBox(hash);
         }
         private void ListBox_DataTemplate_UserMessages_MessageDeleteButton_CanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -606,10 +606,10 @@ namespace calsaRa.View
             {
                 Process.Start("explorer.exe", argument);
             }
-            catch (Exception excpetion)
+            catch (Exception exception)
             {
-                LogController.Log("Failed to open File: " + excpetion.Message +
-                                        " Trace:" + excpetion.StackTrace);
+                LogController.Log("Failed to open File: " + exception.Message +
+                                        " Trace:" + exception.StackTrace);
             }
         }
         private void ListBox_DataTemplate_UserMessages_FileOpenButton_CanExecute(object sender, CanExecuteRoutedEventArgs e)
