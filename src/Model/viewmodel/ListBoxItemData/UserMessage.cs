@@ -11,7 +11,7 @@ namespace calsaRa.ViewModel.ListBoxItemData
                 string[] messageExploded = Value.Split('\n');
                 foreach (string message in messageExploded)
                 {
-                    height += (int)(default_text_height * System.Math.Ceiling((double)(message.Length) / default_text_length));
+                    height += (int)(default_text_height * System.Math.Ceiling(message.Length / default_text_length));
                 }
 
                 if (this.IsShowFileButton)

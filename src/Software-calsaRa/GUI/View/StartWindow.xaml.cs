@@ -449,8 +449,7 @@ namespace calsaRa.View
             if (textbox != null)
             {
                 var regex = new Regex(@"\s", RegexOptions.IgnoreCase);
-                var _textwithoutSpaces = regex.Replace(textbox.Text, "");
-                textbox.Text = _textwithoutSpaces;
+                textbox.Text = regex.Replace(textbox.Text, "");
             }
         }
 
